@@ -24,8 +24,7 @@ public static class Enumerations
 		WIN,
 		LOSE,
 		REWARD,
-		MENU,
-		GAMEOVER
+		MENU
 	}
 
 	public enum e_RewardState

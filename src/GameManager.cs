@@ -86,6 +86,7 @@ public class GameManager : MonoBehaviour
 			case 0:
 				Enumerations.gameMode = Enumerations.e_GameMode.NONE;	
 				Enumerations.gameState = Enumerations.e_GameState.MAINMENU;
+				isContinued = false;
 				AdsController.Instance.ShowAd();
 				break;
 			case 1:
@@ -104,6 +105,7 @@ public class GameManager : MonoBehaviour
 					Instance.gm.CurrentPart = PlayerPrefs.GetInt(part);
 					Instance.pi.NumberLives = PlayerPrefs.GetInt(hearts);
 					Instance.pi.NumberShields = PlayerPrefs.GetInt(shields);
+					currentLevel = 0;
 				}
 				else
 				{
@@ -132,6 +134,7 @@ public class GameManager : MonoBehaviour
 					Instance.gm.CurrentPart = PlayerPrefs.GetInt(part);
 					Instance.pi.NumberLives = PlayerPrefs.GetInt(hearts);
 					Instance.pi.NumberShields = PlayerPrefs.GetInt(shields);
+					currentLevel = 1;
 				}
 				else
 				{
@@ -160,6 +163,7 @@ public class GameManager : MonoBehaviour
 					Instance.gm.CurrentPart = PlayerPrefs.GetInt(part);
 					Instance.pi.NumberLives = PlayerPrefs.GetInt(hearts);
 					Instance.pi.NumberShields = PlayerPrefs.GetInt(shields);
+					currentLevel = 2;
 				}
 				else
 				{

@@ -53,12 +53,12 @@ public class TurnCard : MonoBehaviour
 	void Update()
 	{
 
-		if (Enumerations.gameState == Enumerations.e_GameState.START || Enumerations.gameState == Enumerations.e_GameState.GAMEOVER) {
+		if (Enumerations.gameState == Enumerations.e_GameState.START || Enumerations.gameState == Enumerations.e_GameState.PLAY) {
 			if (isSelected) {
 				if (Enumerations.gameState == Enumerations.e_GameState.START) {
 					timeDurationCard = Grid.maxViewTime;
 				}
-				if (Enumerations.gameState == Enumerations.e_GameState.GAMEOVER) {
+				if (Enumerations.gameState == Enumerations.e_GameState.PLAY) {
 					timeDurationCard = Grid.maxTurnTime;
 				}
 				if (currentTimeCard <= timeDurationCard) {
@@ -84,7 +84,7 @@ public class TurnCard : MonoBehaviour
 
 	void OnMouseDown()
 	{
-		if (Enumerations.gameState == Enumerations.e_GameState.GAMEOVER || Enumerations.gameState == Enumerations.e_GameState.SELECT ) {
+		if (Enumerations.gameState == Enumerations.e_GameState.PLAY || Enumerations.gameState == Enumerations.e_GameState.SELECT ) {
 			if (Input.GetMouseButtonDown (0)) {
 
 				if (!isFlippedOver && !isSelected) {
