@@ -13,6 +13,11 @@ public static class Host
 	public const string Usage = "commands: easy | medium | hard | continue easy|medium|hard | clear | quit | click N | wait S | next | reward | menu";
 	static readonly string[] levels = { "easy", "medium", "hard" };
 	static readonly string[] panels = { "WinRound", "WonGame", "LoseGame", "AdsUI" };
+	// The texts that sit on a panel show with it.
+	static readonly Dictionary<string, string> panelTexts = new Dictionary<string, string>
+	{
+		{ "Points", "WinRound" }, { "Round", "WinRound" }, { "FinalScore", "WonGame" }, { "Bonus", "WonGame" }, { "BonusScore", "WonGame" }
+	};
 	static GameObject gameManagerPrefab;
 
 	public static void Main()
@@ -154,8 +159,10 @@ public static class Host
 		else if (menu != null && verb == "quit") menu.Exit_OnClick();
 		else if (playing && verb == "click" && int.TryParse(arg, out int n) && n >= 0 && n < Grid.Instance.cards.Count && Grid.Instance.cards[n] != null)
 		{
-			Vector3 place = Grid.Instance.cards[n].transform.position;
-			Engine.Click(place);
+			// The click, then the time that a card takes to turn.
+			Engine.Click(Grid.Instance.cards[n].transform.position);
+			Engine.Run(0.5f);
+			return true;
 		}
 		else if (verb == "wait" && float.TryParse(arg, out float seconds) && seconds >= 0)
 		{
@@ -191,7 +198,7 @@ public static class Host
 		Button reward = WinGUI.Instance != null ? WinGUI.Instance.rewardBtn : null;
 		string shown = string.Join(" ", panels.Where(p => Panel(p) != null));
 		lines.Add("panels: " + shown + (shown != "" && reward != null && reward.gameObject.activeSelf ? " (Reward button)" : ""));
-		foreach (Text t in Engine.objects.Select(g => g.GetComponent<Text>()).Where(t => t != null && t.text != ""))
+		foreach (Text t in Engine.objects.Select(g => g.GetComponent<Text>()).Where(t => t != null && t.text != "" && (!panelTexts.TryGetValue(t.gameObject.name, out string panel) || Panel(panel) != null)))
 		{
 			lines.Add(t.gameObject.name + ": " + t.text);
 		}

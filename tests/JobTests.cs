@@ -6,7 +6,7 @@ using Xunit;
 using State = Enumerations.e_GameState;
 
 /// <summary>The jobs, played through the example's scenes and commands on the stand-in's frames.</summary>
-public class JobTests
+public class JobTests : IDisposable
 {
 	public JobTests()
 	{
@@ -18,6 +18,8 @@ public class JobTests
 		Player.NumberShields = 0;
 		Player.PointsLost = 0;
 	}
+
+	public void Dispose() { File.Delete(PlayerPrefs.file); }
 
 	static PlayerInformation Player { get { return GameManager.Instance.pi; } }
 	static GameManager Game { get { return GameManager.Instance; } }
@@ -43,7 +45,7 @@ public class JobTests
 		return open.SelectMany(a => open.Where(b => b > a && (Card(a).cardName == Card(b).cardName) == pair).Select(b => new[] { a, b })).First();
 	}
 
-	static void Choose(int[] cards) { Do("click " + cards[0], "click " + cards[1], "wait 0.5"); }
+	static void Choose(int[] cards) { Do("click " + cards[0], "click " + cards[1]); }
 
 	static void MatchAll()
 	{
