@@ -174,7 +174,7 @@ public static class Host
 			shown.SetActive(false);
 			LevelGUI.Instance.ContinueLevel_OnClick();
 		}
-		else if (shown != null && shown.name != "WonGame" && shown.name != "LoseGame" && verb == "reward" && WinGUI.Instance.rewardBtn.gameObject.activeSelf)
+		else if (shown != null && (shown.name == "WinRound" || shown.name == "AdsUI") && verb == "reward" && WinGUI.Instance.rewardBtn.gameObject.activeSelf)
 		{
 			if (shown.name == "AdsUI") shown.SetActive(false);
 			WinGUI.Instance.Reward_OnClick();

@@ -57,7 +57,7 @@ namespace UnityEngine
 
 		public static Object FindObjectOfType(Type type)
 		{
-			return Engine.objects.Where(g => g.activeSelf).SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType);
+			return Engine.LiveComponents().FirstOrDefault(type.IsInstanceOfType);
 		}
 	}
 
@@ -206,9 +206,15 @@ namespace UnityEngine
 			return m != null ? m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null) : null;
 		}
 
+		// The components of live, active objects: what is found and what gets messages.
+		internal static IEnumerable<Component> LiveComponents()
+		{
+			return objects.Where(g => g.activeSelf).SelectMany(g => g.components);
+		}
+
 		static List<MonoBehaviour> Live()
 		{
-			return objects.Where(g => g.activeSelf).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
+			return LiveComponents().OfType<MonoBehaviour>().ToList();
 		}
 
 		static bool Running(MonoBehaviour b) { return !b.destroyed && b.gameObject.activeSelf; }
