@@ -191,8 +191,8 @@ public class Grid : MonoBehaviour {
         if (isSwitching) {
             if (getIndex) {
                 while (idx1 == idx2) {
-                    idx1 = Random.Range(0, cards.Count - 1);
-                    idx2 = Random.Range(0, cards.Count - 1);
+                    idx1 = Random.Range(0, cards.Count);
+                    idx2 = Random.Range(0, cards.Count);
                 }
                 getIndex = false;
             }

@@ -156,7 +156,7 @@ public class GridManager : MonoBehaviour
 					GameManager.Instance.gm.twoSelected = true;
 				}
 				
-				GameManager.Instance.gm.currentSelectTime += Time.fixedDeltaTime;
+				GameManager.Instance.gm.currentSelectTime += Time.deltaTime;
 				if (GameManager.Instance.gm.currentSelectTime > GameManager.Instance.gm.maxSelectTime)
 				{
 					Enumerations.gameState = Enumerations.e_GameState.PLAY;
@@ -165,7 +165,7 @@ public class GridManager : MonoBehaviour
 				break;
 			case Enumerations.e_GameState.CHECK:
 				Timer();
-				GameManager.Instance.gm.currentCheckTime += Time.fixedDeltaTime;
+				GameManager.Instance.gm.currentCheckTime += Time.deltaTime;
 				if (cardsSelected[0] == cardsSelected[1] && grid.neededMatches > 1)
 				{
 					GameManager.Instance.gm.maxCheckTime = 0f;
@@ -185,7 +185,7 @@ public class GridManager : MonoBehaviour
 				}
 
 				CheckMatch();
-				if (Enumerations.gameState != Enumerations.e_GameState.WINROUND && Enumerations.gameState != Enumerations.e_GameState.REWARD)
+				if (Enumerations.gameState != Enumerations.e_GameState.WINROUND && Enumerations.gameState != Enumerations.e_GameState.REWARD && Enumerations.gameState != Enumerations.e_GameState.LOSE)
 				{
 					Enumerations.gameState = Enumerations.e_GameState.PLAY;
 					GameManager.Instance.gm.currentSelectTime = 0;

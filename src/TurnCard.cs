@@ -15,6 +15,8 @@ public class TurnCard : MonoBehaviour
 	public int cardIndex = -1; 
 	public float currentTimeCard;
 	GameManager manager;
+	bool flipOverRunning;
+	bool flipBackRunning;
 
 	IEnumerator FlipOver()
 	{
@@ -66,18 +68,24 @@ public class TurnCard : MonoBehaviour
 				} else {
 					isFlippedBack = true;
 					currentTimeCard = 0.0f;
+					if (selectIndex > -1 && manager.gm.selectedIndexes [selectIndex] == cardIndex) {
+						manager.gm.cardsSelected [selectIndex] = string.Empty;
+						manager.gm.selectedIndexes [selectIndex] = -1;
+					}
 				}
 			} 
 		}
 
-		if (isFlippedOver)
+		if (isFlippedOver && !flipOverRunning)
 			StartCoroutine ("FlipOver");
-		else
+		else if (!isFlippedOver)
 			StopCoroutine ("FlipOver");
-		if (isFlippedBack && !isMatched)
+		flipOverRunning = isFlippedOver;
+		if (isFlippedBack && !isMatched && !flipBackRunning)
 			StartCoroutine ("FlipBack");
-		else
+		else if (!isFlippedBack || isMatched)
 			StopCoroutine ("FlipBack");
+		flipBackRunning = isFlippedBack && !isMatched;
 
 
 	}

@@ -115,6 +115,11 @@ public class JobTests : IDisposable
 		Do("wait 2.5");
 		Assert.Equal(9, Player.NumberLives);
 		Assert.Equal(State.PLAY, Enumerations.gameState);
+
+		int lone = Pick(false)[0];
+		Do("click " + lone, "wait 11", "click " + lone);
+		Assert.False(Card(lone).isMatched);
+		Assert.Equal(2, Grid.Instance.neededMatches);
 	}
 
 	[Fact]
@@ -152,7 +157,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void LostHeartsAskForTheRewardAdWhichGrantsAShieldAndPlaysOn()
+	public void LostHeartsAskForTheRewardAdWhichGrantsAShieldAndPlaysOnUntilAWrongPairLoses()
 	{
 		Do("medium");
 		Play();
@@ -165,6 +170,11 @@ public class JobTests : IDisposable
 		Assert.Equal(1, Player.NumberShields);
 		Assert.Equal(State.PLAY, Enumerations.gameState);
 		Assert.Contains("panels: " + Environment.NewLine, Host.Screen());
+
+		Choose(Pick(false));
+		Do("wait 2.5");
+		Assert.Equal(State.LOSE, Enumerations.gameState);
+		Assert.Contains("panels: LoseGame", Host.Screen());
 	}
 
 	[Fact]

@@ -142,14 +142,14 @@ namespace UnityEngine
 			routines.RemoveAll(r => r.Key == methodName);
 		}
 
-		// Once a frame each routine runs to its next yield, the newest first.
+		// Once a frame each routine runs to its next yield, in the order they were started.
 		internal void StepCoroutines()
 		{
-			for (int i = routines.Count - 1; i >= 0; i--)
+			foreach (var routine in routines.ToArray())
 			{
-				if (i < routines.Count && !routines[i].Value.MoveNext())
+				if (routines.Contains(routine) && !routine.Value.MoveNext())
 				{
-					routines.RemoveAt(i);
+					routines.Remove(routine);
 				}
 			}
 		}
