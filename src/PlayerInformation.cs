@@ -30,9 +30,9 @@ public class PlayerInformation : MonoBehaviour
 
     private static int pNumberLives = 10;
     private static int pNumberShields = 0;
-    private static int pHighScoreEasy = 0;
-    private static int pHighScoreMeduim = 0;
-    private static int pHighScoreHard = 0;
+    private static int pScoreEasy = 0;
+    private static int pScoreMedium = 0;
+    private static int pScoreHard = 0;
     private static int pHighestScoreEasy = 0;
     private static int pHighestScoreMedium = 0;
     private static int pHighestScoreHard = 0;
@@ -128,13 +128,13 @@ public class PlayerInformation : MonoBehaviour
         switch (Enumerations.gameMode)
         {
             case Enumerations.e_GameMode.EASY:
-                pHighScoreEasy += s;
+                pScoreEasy += s;
                 break;
             case Enumerations.e_GameMode.MEDIUM:
-                pHighScoreMeduim += s;
+                pScoreMedium += s;
                 break;
             case Enumerations.e_GameMode.HARD:
-                pHighScoreHard += s;
+                pScoreHard += s;
                 break;
         }
     }
@@ -144,11 +144,11 @@ public class PlayerInformation : MonoBehaviour
         switch (Enumerations.gameMode)
         {
             case Enumerations.e_GameMode.EASY:
-                return pHighScoreEasy;
+                return pScoreEasy;
             case Enumerations.e_GameMode.MEDIUM:
-                return pHighScoreMeduim;
+                return pScoreMedium;
             case Enumerations.e_GameMode.HARD:
-                return pHighScoreHard;
+                return pScoreHard;
             default:
                 return 0;
         }
@@ -196,15 +196,15 @@ public class PlayerInformation : MonoBehaviour
         switch (Enumerations.gameMode)
         {
             case Enumerations.e_GameMode.EASY:
-                pHighestScoreEasy = pHighScoreEasy;
+                pHighestScoreEasy = pScoreEasy;
                 PlayerPrefs.SetInt("HighEasyScore", pHighestScoreEasy);
                 break;
             case Enumerations.e_GameMode.MEDIUM:
-                pHighestScoreMedium = pHighScoreMeduim;
+                pHighestScoreMedium = pScoreMedium;
                 PlayerPrefs.SetInt("HighMediumScore", pHighestScoreMedium);
                 break;
             case Enumerations.e_GameMode.HARD:
-                pHighestScoreHard = pHighScoreHard;
+                pHighestScoreHard = pScoreHard;
                 PlayerPrefs.SetInt("HighHardScore", pHighestScoreHard);
                 break;
         }
@@ -234,13 +234,13 @@ public class PlayerInformation : MonoBehaviour
         switch (Enumerations.gameMode)
         {
             case Enumerations.e_GameMode.EASY:
-                pHighScoreEasy = 0;
+                pScoreEasy = 0;
                 break;
             case Enumerations.e_GameMode.MEDIUM:
-                pHighScoreMeduim = 0;
+                pScoreMedium = 0;
                 break;
             case Enumerations.e_GameMode.HARD:
-                pHighScoreHard = 0;
+                pScoreHard = 0;
                 break;
         }
     }
