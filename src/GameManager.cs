@@ -94,13 +94,13 @@ public class GameManager : MonoBehaviour
 				Enumerations.gameState = Enumerations.e_GameState.START;
 				if (Instance.isContinued)
 				{
-					string highScores = Enumerations.gameMode + "_Points";
+					string points = Enumerations.gameMode + "_Points";
 					string round = Enumerations.gameMode + "_Round";
 					string part = Enumerations.gameMode + "_Part";
 					string hearts = Enumerations.gameMode + "_Hearts";
 					string shields = Enumerations.gameMode + "_Shields";
 					pi.ZeroScore();
-					Instance.pi.AddScore(PlayerPrefs.GetInt(highScores));
+					Instance.pi.AddScore(PlayerPrefs.GetInt(points));
 					Instance.currentRound = PlayerPrefs.GetInt(round);
 					Instance.gm.CurrentPart = PlayerPrefs.GetInt(part);
 					Instance.pi.NumberLives = PlayerPrefs.GetInt(hearts);
@@ -123,13 +123,13 @@ public class GameManager : MonoBehaviour
 				Enumerations.gameState = Enumerations.e_GameState.START;
 				if (Instance.isContinued)
 				{
-					string highScores = Enumerations.gameMode + "_Points";
+					string points = Enumerations.gameMode + "_Points";
 					string round = Enumerations.gameMode + "_Round";
 					string part = Enumerations.gameMode + "_Part";
 					string hearts = Enumerations.gameMode + "_Hearts";
 					string shields = Enumerations.gameMode + "_Shields";
 					pi.ZeroScore();
-					Instance.pi.AddScore(PlayerPrefs.GetInt(highScores));
+					Instance.pi.AddScore(PlayerPrefs.GetInt(points));
 					Instance.currentRound = PlayerPrefs.GetInt(round);
 					Instance.gm.CurrentPart = PlayerPrefs.GetInt(part);
 					Instance.pi.NumberLives = PlayerPrefs.GetInt(hearts);
@@ -152,13 +152,13 @@ public class GameManager : MonoBehaviour
 				Enumerations.gameState = Enumerations.e_GameState.START;
 				if (Instance.isContinued)
 				{
-					string highScores = Enumerations.gameMode + "_Points";
+					string points = Enumerations.gameMode + "_Points";
 					string round = Enumerations.gameMode + "_Round";
 					string part = Enumerations.gameMode + "_Part";
 					string hearts = Enumerations.gameMode + "_Hearts";
 					string shields = Enumerations.gameMode + "_Shields";
 					pi.ZeroScore();
-					Instance.pi.AddScore(PlayerPrefs.GetInt(highScores));
+					Instance.pi.AddScore(PlayerPrefs.GetInt(points));
 					Instance.currentRound = PlayerPrefs.GetInt(round);
 					Instance.gm.CurrentPart = PlayerPrefs.GetInt(part);
 					Instance.pi.NumberLives = PlayerPrefs.GetInt(hearts);

@@ -138,18 +138,18 @@ public class Grid : MonoBehaviour {
     private void GetImages()
     {
         // Picks one distinct image per pair, so images.Count must be at least Row * Column / 2.
-        int buttonsNumber = rowSize * columnSize / 2;
-        List<int> list = new List<int>();
+        int pairCount = rowSize * columnSize / 2;
+        List<int> pickedIndexes = new List<int>();
 
-        for (int i = 0; i < buttonsNumber; i++) {
+        for (int i = 0; i < pairCount; i++) {
             int randIdx = Random.Range(0, images.Count);
 
-            if (list.Contains(randIdx)) {
-                while (list.Contains(randIdx)) {
+            if (pickedIndexes.Contains(randIdx)) {
+                while (pickedIndexes.Contains(randIdx)) {
                     randIdx = Random.Range(0, images.Count);
                 }
             }
-            list.Add(randIdx);
+            pickedIndexes.Add(randIdx);
 
             imageList.Add(images[randIdx]);
             // imageUsed runs parallel to imageList and counts how many cards show each image, from
