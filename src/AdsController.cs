@@ -10,7 +10,7 @@ public class AdsController : MonoBehaviour
 		{
 			if( _instance == null )
 			{
-				_instance = FindObjectOfType(typeof(AdsController)) as AdsController;
+				_instance = FindObjectOfType<AdsController>();
 			}
 			return _instance;
 		}

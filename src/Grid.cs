@@ -114,7 +114,7 @@ public class Grid : MonoBehaviour {
         // cardWidth 2, that is 2.5 right and 3 down.
         for (int i = 0; i < columnSize; i++) {
             for (int j = 0; j < rowSize; j++) {
-                GameObject newCard = (GameObject)Instantiate(cardObject, new Vector3(startXPos, startYPos, 2f), Quaternion.identity);
+                GameObject newCard = Instantiate(cardObject, new Vector3(startXPos, startYPos, 2f), Quaternion.identity);
                 cards.Add(newCard);
                 // Each image index is handed out at most twice. Row * Column must be even so every
                 // card has a partner.
@@ -154,7 +154,7 @@ public class Grid : MonoBehaviour {
             imageList.Add(images[randIdx]);
             // imageUsed runs parallel to imageList and counts how many cards show each image, from
             // 0 to 2.
-            imageUsed.Add((byte)0);
+            imageUsed.Add(0);
         }
     }
 

@@ -262,20 +262,16 @@ public class GridManager : MonoBehaviour
 			GameManager.Instance.gm.twoSelected = false;
 			if (grid.neededMatches > 1)
 			{
-				ParticleSystem match =  Instantiate(matchPrefab, GameManager.Instance.currentClickPos, Quaternion.identity) as ParticleSystem;
+				ParticleSystem match = Instantiate(matchPrefab, GameManager.Instance.currentClickPos, Quaternion.identity);
 				match.Play();
 			}
 			grid.neededMatches--;
 			if(grid.neededMatches == 0)
 			{
-				Vector3 pos;
-				Ray ray;
-				
-				ray = Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 1));
-				
-				pos = ray.origin;
+				Ray ray = Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 1));
+				Vector3 pos = ray.origin;
 				pos.z = 0;
-				ParticleSystem roundComp =  Instantiate(roundCompletePrefab, pos, Quaternion.Euler(90,0,0)) as ParticleSystem;
+				ParticleSystem roundComp = Instantiate(roundCompletePrefab, pos, Quaternion.Euler(90,0,0));
 				roundComp.Play();
 				Enumerations.gameState = Enumerations.e_GameState.WINROUND;
 			}

@@ -18,7 +18,7 @@ public class MusicManager : MonoBehaviour
 		{
 			if( _instance == null )
 			{
-				_instance = FindObjectOfType(typeof(MusicManager)) as MusicManager;
+				_instance = FindObjectOfType<MusicManager>();
 			}
 			return _instance;
 		}
